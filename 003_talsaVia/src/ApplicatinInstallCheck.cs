@@ -1,0 +1,225 @@
+using System;
+using System.Windows.Forms;
+
+namespace talsaVia
+{
+    class ApplicatinInstallCheck
+    {
+        /// <summary>
+        /// Sentinel returned by GetUrlInsideIframe when frame inspection throws;
+        /// CheckUrlContentType maps it to 3 without making a request.
+        /// </summary>
+        private const string Url_Error_Code = "UrlErrorCode201311040120";
+        /// <summary>
+        /// 判断本机是否安装有Adobe Reader
+        /// </summary>
+        /// <returns></returns>
+        public static bool AdobeReaderIsInstall()
+        {
+            Microsoft.Win32.RegistryKey _rk1 = Microsoft.Win32.Registry
+                .LocalMachine.OpenSubKey("Software").OpenSubKey("Adobe");
+            // If Software\Adobe exists but lacks Acrobat Reader, the Policies branch is never
+            // consulted.
+            if (_rk1 == null)
+            {
+                Microsoft.Win32.RegistryKey _rk2 = Microsoft.Win32.Registry
+                    .LocalMachine.OpenSubKey("Software").OpenSubKey("Policies");
+                if (_rk2 == null)
+                {
+                    return false;
+                }
+                else
+                {
+                    _rk1 = _rk2.OpenSubKey("Adobe");
+                }
+            }
+            if (_rk1 != null)
+            {
+                Microsoft.Win32.RegistryKey _rk3 = _rk1.OpenSubKey("Acrobat Reader");
+                if (_rk3 != null)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+        /// <summary>
+        /// Result codes: 0 request failed, 1 no response, 2 treat as a download (non-PDF
+        /// application type, or PDF with no reader), 3 show in the browser or unknown, 4 no
+        /// navigation (script link, "#" or empty).
+        /// </summary>
+        public static int CheckUrlContentType(string url)
+        {
+            // A null url throws here before any check, since the empty test only catches "".
+            if (url.ToLower().StartsWith("javascript:") || url.Trim().Equals("#") || url.ToLower().StartsWith("javascript:void(0)"))
+            {
+                return 4;
+            }
+            if (url == string.Empty)
+            {
+                return 4;
+            }
+            if (url.Trim().Equals(Url_Error_Code))
+            {
+                return 3;
+            }
+            System.Net.HttpWebRequest request = null;
+            System.Net.HttpWebResponse response = null;
+            try
+            {
+                request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(new Uri(url));
+                // autoCheck decides whether the system proxy is used; when false the request goes
+                // out directly.
+                if (!Convert.ToBoolean(publicDataArea.baseConfig.autoCheck))
+                {
+                    request.Proxy = null;
+                }
+                else
+                {
+                    request.Proxy = System.Net.WebRequest.GetSystemWebProxy();
+                }
+                // tThresholds is taken as milliseconds, the unit HttpWebRequest.Timeout uses.
+                request.Timeout = Convert.ToInt32(publicDataArea.baseConfig.tThresholds);
+                response = (System.Net.HttpWebResponse)request.GetResponse();
+                if (request.HaveResponse)
+                {
+                    string type = response.ContentType.ToLower();
+                    // Only the headers are needed, so the request is aborted once the content type
+                    // is read.
+                    request.Abort();
+                    if (string.IsNullOrWhiteSpace(type))
+                    {
+                        return 3;
+                    }
+                    if (!type.StartsWith("text/"))
+                    {
+                        if (type.StartsWith("application/"))
+                        {
+                            // Any application type containing "pdf" counts, e.g. "application/pdf;
+                            // charset=binary".
+                            if (type.IndexOf("pdf") >= 0)
+                            {
+                                // Without a reader a PDF cannot be shown in place, so it is
+                                // handled like any other download.
+                                if (!AdobeReaderIsInstall())
+                                {
+                                    return 2;
+                                }
+                                return 3;
+                            }
+                            return 2;
+                        }
+                        return 3;
+                    }
+                    return 3;
+                }
+                else
+                {
+                    return 1;
+                }
+            }
+            catch (System.Net.WebException ex)
+            {
+                // Timeouts and HTTP error statuses land here too, and each shows a message box to
+                // the user.
+                request.Abort();
+                System.Windows.Forms.MessageBox.Show(ex.Message, "出错啦",
+                    System.Windows.Forms.MessageBoxButtons.OK,
+                    System.Windows.Forms.MessageBoxIcon.Exclamation);
+                return 0;
+            }
+            finally
+            {
+                if (response != null)
+                {
+                    response.Close();
+                    response = null;
+                }
+            }
+        }
+        /// <summary>
+        /// Follows focus through nested frames and returns the focused link's href; empty when no
+        /// frame has a focused link.
+        /// </summary>
+        public static string GetUrlInsideIframe(HtmlWindow HWC)
+        {
+            string frames_url = string.Empty;
+            try
+            {
+                if (HWC.Frames.Count > 0)
+                {
+                    foreach (HtmlWindow wir in HWC.Frames)
+                    {
+                        if (wir.Document.Focused)
+                        {
+                            if (wir.Document.ActiveElement.TagName.ToUpper().Equals("A"))
+                            {
+                                frames_url = wir.Document.ActiveElement.GetAttribute("href");
+                                return frames_url;
+                            }
+                            else if (wir.Document.ActiveElement.TagName.ToUpper().Equals("IFRAME") || wir.Document.ActiveElement.TagName.ToUpper().Equals("FRAME"))
+                            {
+                                // Recursion goes one level deeper per focused IFRAME or FRAME
+                                // element.
+                                return GetUrlInsideIframe(wir.Document.ActiveElement.Document.Window);
+                            }
+                        }
+                    }
+                    return frames_url;
+                }
+                else
+                {
+                    return frames_url;
+                }
+            }
+            catch (Exception)
+            {
+                return Url_Error_Code;
+            }
+        }
+        /// <summary> 【遍历页面中的所有iframe】
+        /// </summary>
+        private void GetFrame(HtmlWindowCollection hwc)
+        {
+            if (hwc == null)
+            {
+                return;
+            }
+            else
+            {
+                foreach (HtmlWindow wir in hwc)
+                {
+                    if (wir.Frames.Count > 0)
+                    {
+                        GetFrame(wir.Frames);
+                    }
+                }
+            }
+        }
+
+        private void FillFrame(HtmlWindowCollection hwc)
+        {
+            if (hwc == null)
+            {
+                return;
+            }
+            else
+            {
+                foreach (HtmlWindow wir in hwc)
+                {
+                    HtmlElement hts;
+                    hts = wir.Document.GetElementById("mDisplayCiteList_ctl00_mResultCountLabel");
+                    if (hts != null)
+                    {
+                        hts.InnerText.Replace("Documents", "").Replace("Document", "").Trim();
+                        break;
+                    }
+                    if (wir.Frames.Count > 0)
+                    {
+                        FillFrame(wir.Frames);
+                    }
+                }
+            }
+        }
+    }
+}
