@@ -14,7 +14,7 @@ using System.Security.Principal;
 using Microsoft.VisualBasic.Devices;
 using System.Security.Permissions;
 using SHDocVw;
-using FileController;
+using FileSecurityLib;
 using System.Linq;
 using mshtml;
 using NAudio;
@@ -588,6 +588,13 @@ namespace mshtml
     }
     [TypeIdentifier]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [Guid("3050F5F9-98B5-11CF-BB82-00AA00BDCE0B")]
+    [ComImport]
+    public interface IMarkupContainer
+    {
+    }
+    [TypeIdentifier]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     [Guid("3050F648-98B5-11CF-BB82-00AA00BDCE0B")]
     [ComImport]
     public interface IMarkupContainer2 : IMarkupContainer
@@ -616,6 +623,24 @@ namespace SHDocVw
     [TypeIdentifier("eab22ac0-30c1-11cf-a7eb-0000c05bae0b", "SHDocVw.DWebBrowserEvents2_WindowSetWidthEventHandler")]
     public delegate void DWebBrowserEvents2_WindowSetWidthEventHandler([In] int Width);
 
+    [TypeIdentifier]
+    [ComImport]
+    [Guid("EAB22AC1-30C1-11CF-A7EB-0000C05BAE0B")]
+    public interface IWebBrowser
+    {
+    }
+    [TypeIdentifier]
+    [ComImport]
+    [Guid("0002DF05-0000-0000-C000-000000000046")]
+    public interface IWebBrowserApp : IWebBrowser
+    {
+    }
+    [TypeIdentifier]
+    [ComImport]
+    [Guid("D30C1661-CDAF-11D0-8A3E-00C04FC9E26E")]
+    public interface InternetExplorer : IWebBrowser2
+    {
+    }
     [DefaultMember("Name")]
     [TypeIdentifier]
     [ComImport]
