@@ -146,5 +146,28 @@ namespace Tests
             Assert.Equal("10.1.2.3", publicDataArea.cookieDomain);
             Assert.Equal(8443, publicDataArea.urlPort);
         }
+
+        [Fact]
+        public void UpdateCheckComparesVersionsByTheirNumbers()
+        {
+            string server = NewTempDir();
+            UpdateTests.WriteUpdateInfo(UpdateInfoFile, server, "1.10.0");
+            File.WriteAllText(UpdateInfoFile, File.ReadAllText(UpdateInfoFile).Replace("1.0.0", "1.9.0"));
+            AutoUpdated.resultUpdateCheck = 99;
+            new AutoUpdated().hasUpdatedInfo();
+            WaitFor(delegate { return AutoUpdated.resultUpdateCheck != 99; });
+            Assert.Equal(0, AutoUpdated.resultUpdateCheck);
+        }
+
+        [Fact]
+        public void InstallerRunEndsWhenTheCommandWritesMuchOutput()
+        {
+            string script = Path.Combine(NewTempDir(), "installer.sh");
+            File.WriteAllText(script, "#!/bin/sh\nhead -c 200000 /dev/zero\nhead -c 200000 /dev/zero >&2\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
+            System.Threading.Thread run = new System.Threading.Thread(delegate() { new AutoUpdated().run(script); }) { IsBackground = true };
+            run.Start();
+            Assert.True(run.Join(10000));
+        }
     }
 }

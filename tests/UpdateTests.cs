@@ -28,18 +28,22 @@ namespace Tests
                 + "</version><LastTime>2026-12-01</LastTime><Description>test</Description></UpdateInfo>");
         }
 
-        [Fact]
-        public void NewerServerVersionCopiesItsFilesAndRaisesTheLocalVersion()
+        [Theory]
+        [InlineData("1.0.0", "1.0.1")]
+        [InlineData("1.9.0", "1.10.0")]
+        public void NewerServerVersionCopiesItsFilesAndRaisesTheLocalVersion(string localVersion, string serverVersion)
         {
+            WriteUpdateInfo(UpdateInfoFile, server, serverVersion);
+            File.WriteAllText(UpdateInfoFile, File.ReadAllText(UpdateInfoFile).Replace("1.0.0", localVersion));
             using (frmUpdate form = new frmUpdate())
             {
                 Assert.Equal(BaseMethodClass.ReadConfigStatus.OK, form.CheckUpdateInfo());
                 Assert.True(form.UpdateFiles());
             }
             Assert.Equal("new", File.ReadAllText(Path.Combine(Dir, newFile)));
-            Assert.Contains("<version>1.0.1</version>", File.ReadAllText(UpdateInfoFile));
+            Assert.Contains("<version>" + serverVersion + "</version>", File.ReadAllText(UpdateInfoFile));
             Assert.Equal(BaseMethodClass.ReadConfigStatus.OK, BaseMethodClass.getInstance().GetUpdateUrlLocalInfo());
-            Assert.Equal("1.0.1", BaseMethodClass.LocalVersion);
+            Assert.Equal(serverVersion, BaseMethodClass.LocalVersion);
         }
 
         [Fact]

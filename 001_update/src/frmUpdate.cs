@@ -52,13 +52,13 @@ namespace update
                 xmlD.Load(BaseMethodClass.CheckUriPath(BaseMethodClass.UpdateUri) + "UpdateInfo.xml");
                 BaseMethodClass.UpdateVersion = xmlD.SelectSingleNode("UpdateInfo/version").InnerText;
                 BaseMethodClass.UpdateDate = Convert.ToDateTime(xmlD.SelectSingleNode("UpdateInfo/LastTime").InnerText);
+                // 与客户端检查更新相同，按版本号的数字比较
+                BaseMethodClass.bUpdateStatus = new Version(BaseMethodClass.UpdateVersion).CompareTo(new Version(BaseMethodClass.LocalVersion)) > 0;
             }
             catch
             {
                 return BaseMethodClass.ReadConfigStatus.ERROR;
             }
-            // 与客户端检查更新相同的字符串比较
-            BaseMethodClass.bUpdateStatus = BaseMethodClass.UpdateVersion.CompareTo(BaseMethodClass.LocalVersion) > 0;
             return status;
         }
 

@@ -128,6 +128,12 @@ namespace talsaVia
                     System.Windows.Forms.MessageBoxIcon.Exclamation);
                 return 0;
             }
+            catch (Exception)
+            {
+                // A link that can't be requested over HTTP (mail, file or ftp address, malformed
+                // href) is left to the browser, like a page whose frames can't be read.
+                return 3;
+            }
             finally
             {
                 if (response != null)

@@ -91,8 +91,8 @@ namespace talsaVia
                 BaseMethodClass.UpdateVersion = xmlD.SelectSingleNode("UpdateInfo/version", vXmlNamess).InnerText;
                 BaseMethodClass.UpdateDate = Convert.ToDateTime(xmlD.SelectSingleNode("UpdateInfo/LastTime", vXmlNamess).InnerText);
                 BaseMethodClass.UpdateDescription = xmlD.SelectSingleNode("UpdateInfo/Description", vXmlNamess).InnerText;
-                // Versions are compared as ordinal strings, so "1.10" sorts below "1.9".
-                if (BaseMethodClass.UpdateVersion.CompareTo(BaseMethodClass.LocalVersion) > 0)
+                // Versions are compared by their numbers, so "1.10" sorts above "1.9".
+                if (new Version(BaseMethodClass.UpdateVersion).CompareTo(new Version(BaseMethodClass.LocalVersion)) > 0)
                 {
                     MessageBox.Show("发现新版本（版本号：" + BaseMethodClass.UpdateVersion + "  更新日期："
                         + BaseMethodClass.UpdateDate.ToString("yyyy-MM-dd") + "）  " + Environment.NewLine + Environment.NewLine
@@ -201,7 +201,7 @@ namespace talsaVia
                 BaseMethodClass.UpdateVersion = xmlD.SelectSingleNode("UpdateInfo/version", vXmlNamess).InnerText;
                 BaseMethodClass.UpdateDate = Convert.ToDateTime(xmlD.SelectSingleNode("UpdateInfo/LastTime", vXmlNamess).InnerText);
                 BaseMethodClass.UpdateDescription = xmlD.SelectSingleNode("UpdateInfo/Description", vXmlNamess).InnerText;
-                if (BaseMethodClass.UpdateVersion.CompareTo(BaseMethodClass.LocalVersion) > 0)
+                if (new Version(BaseMethodClass.UpdateVersion).CompareTo(new Version(BaseMethodClass.LocalVersion)) > 0)
                 {
                     resultUpdateCheck = 0;
                 }
@@ -237,12 +237,15 @@ namespace talsaVia
                 try
                 {
                     proc.Start();
-                    // All three streams are redirected but never read, so a child that writes
-                    // enough output can block and WaitForExit may never return.
+                    // The redirected output is read as it comes, so a child that writes much of it
+                    // can't block on a full pipe.
+                    proc.BeginOutputReadLine();
+                    proc.BeginErrorReadLine();
                     proc.WaitForExit();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message, "提示信息", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     proc.Close();
                 }
                 finally

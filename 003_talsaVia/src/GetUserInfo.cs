@@ -130,10 +130,12 @@ namespace talsaVia
                                 {
                                     publicDataArea.loginUID = publicDataArea.dataInfo.data.userId == null ? "" : publicDataArea.dataInfo.data.userId;
                                     // Each missing field shows as "？" in the tooltip.
-                                    frmCloudClient.mainDesktopForm.mainDesktopNotifyIcon.Text = frmCloudClient.mainDesktopForm.notifyTitle + System.Environment.NewLine +
+                                    string notifyText = frmCloudClient.mainDesktopForm.notifyTitle + System.Environment.NewLine +
                                                                                             "单位：" + (publicDataArea.dataInfo.data.unitName == null ? "？" : publicDataArea.dataInfo.data.unitName) + System.Environment.NewLine +
                                                                                             "部门：" + (publicDataArea.dataInfo.data.organName == null ? "？" : publicDataArea.dataInfo.data.organName) + System.Environment.NewLine +
                                                                                             "用户：" + (publicDataArea.dataInfo.data.realName == null ? "？" : publicDataArea.dataInfo.data.realName) + "（ID:" + (publicDataArea.dataInfo.data.userId == null ? "？" : publicDataArea.dataInfo.data.userId) + "）";
+                                    // A tray tooltip holds at most 63 characters, so a longer text is cut there.
+                                    frmCloudClient.mainDesktopForm.mainDesktopNotifyIcon.Text = notifyText.Length > 63 ? notifyText.Substring(0, 63) : notifyText;
 
                                     // Set only after the tooltip is written. From then on Start
                                     // makes no further requests.
@@ -146,7 +148,7 @@ namespace talsaVia
             }
             catch
             {
-                // Any failure, whether network, parse or tooltip, is swallowed and leaves fetching
+                // Any failure, whether network or parse, is swallowed and leaves fetching
                 // open to a retry.
                 haveUserInfo = false;
             }

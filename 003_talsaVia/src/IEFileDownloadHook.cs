@@ -51,8 +51,8 @@ namespace talsaVia
                 }
 
                 req.Method = "HEAD";
-                // With a 100 ms timeout, any slower server counts as absent.
-                req.Timeout = 100;
+                // tThresholds is the request timeout in milliseconds, as for CheckUrlContentType.
+                req.Timeout = System.Convert.ToInt32(publicDataArea.baseConfig.tThresholds);
                 res = (HttpWebResponse)req.GetResponse();
                 return (res.StatusCode == HttpStatusCode.OK);
             }

@@ -174,9 +174,9 @@ namespace talsaVia
                 // hex string holds the octets in reverse. For example, 00-1A-2B-3C-4D-5E is stored
                 // as 0x5E4D3C2B1A00, giving "5e4d3c2b1a00", and the pairs are read back from the
                 // end.
-                string macAddress = System.Convert.ToString(macinfo, 16);
-                // Convert.ToString drops leading zeros, so a MAC whose last octet is below 0x10
-                // gives fewer than 12 digits and returns empty.
+                // The leading zeros that Convert.ToString drops are put back, so a MAC whose last
+                // octet is below 0x10 keeps its 12 digits; a failed ARP (0) still returns empty.
+                string macAddress = macinfo == 0 ? "0" : System.Convert.ToString(macinfo, 16).PadLeft(12, '0');
                 if (macAddress.Length == 12)
                 {
                     return macAddress.Substring(10, 2).ToUpper() + "-" + macAddress.Substring(8, 2).ToUpper() + "-" + macAddress.Substring(6, 2).ToUpper() +

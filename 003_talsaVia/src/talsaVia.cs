@@ -164,6 +164,10 @@ namespace talsaVia
                 byte[] bytes = Encoding.UTF8.GetBytes(stringBuilder.ToString());
                 obj.ContentLength = (long)bytes.Length;
                 obj.KeepAlive = true;
+                // 用登陆后的cookieContainer来再次判断，是否确实注销登陆
+                CookieContainer userCookieContainer = UserAgentHelper.gloableUserCookieContainer;
+                // The container is set before the request is sent, so the session cookies go with it.
+                obj.CookieContainer = userCookieContainer;
                 Stream requestStream = obj.GetRequestStream();
                 try
                 {
@@ -177,15 +181,11 @@ namespace talsaVia
                     }
                 }
 
-                // 用登陆后的cookieContainer来再次判断，是否确实注销登陆
-                CookieContainer userCookieContainer = UserAgentHelper.gloableUserCookieContainer;
                 // The response is read only when a container from an earlier login is present.
                 // Without one, the method returns false even though the request body has already
                 // been written.
                 if (userCookieContainer != null)
                 {
-                    obj.CookieContainer = userCookieContainer;
-
                     //线程睡眠下：避免以下读取Server的结果为空的情况
                     System.Threading.Thread.Sleep(100);
                     try
@@ -564,7 +564,7 @@ namespace talsaVia
     public struct SHFILEINFO
     {
         public IntPtr hIcon;
-        public IntPtr iIcon;
+        public int iIcon;
         public uint dwAttributes;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
         public string szDisplayName;

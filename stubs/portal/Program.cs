@@ -4,7 +4,7 @@
 //   /login (POST)                 checks users.txt, sets JSESSIONID and DESKTOP_JSESSIONID, redirects to /ui-desktop/
 //   /ui-desktop/                  the desktop page of the logged-in user
 //   /ui-desktop/getLoginUserInfo  the session's user as JSON {"data":{...},"status":1}, {"status":0} when unknown
-//   /login/logout (POST)          ends the session named by the posted JSESSIONID
+//   /login/logout (POST)          ends the session of the JSESSIONID cookie when it is the posted JSESSIONID
 //   /files/<name>                 files from the files folder (GET and HEAD), content type by extension
 using System;
 using System.Collections.Generic;
@@ -64,7 +64,11 @@ namespace PortalStub
             }
             else if (path == "/login/logout" && request.HttpMethod == "POST")
             {
-                lock (Sessions) Sessions.Remove(ReadForm(request)["JSESSIONID"] ?? "");
+                Cookie cookie = request.Cookies["JSESSIONID"];
+                if (cookie != null && cookie.Value == ReadForm(request)["JSESSIONID"])
+                {
+                    lock (Sessions) Sessions.Remove(cookie.Value);
+                }
                 WriteText(response, "text/plain; charset=utf-8", "ok");
             }
             else if (path == "/ui-desktop/getLoginUserInfo")
