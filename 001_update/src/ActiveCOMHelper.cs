@@ -23,6 +23,7 @@ namespace update
             if (regKey != null)
             {
                 found = true;
+                regKey.Close();
             }
 
             return found;
@@ -68,6 +69,10 @@ namespace update
                     {
                         status = ActiveCOMOperateStatus.RegisterFail;
                     }
+                }
+                if (proc != null)
+                {
+                    proc.Close();
                 }
 
                 return status;
@@ -115,6 +120,10 @@ namespace update
                     {
                         status = ActiveCOMOperateStatus.UnRegisterFail;
                     }
+                }
+                if (proc != null)
+                {
+                    proc.Close();
                 }
 
                 return status;

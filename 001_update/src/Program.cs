@@ -37,10 +37,10 @@ namespace update
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                // Any exception from setup or from the update window ends in this same warning.
-                MessageBox.Show("当前程序不允许自行运行！", "提示信息", MessageBoxButtons.OK, MessageBoxIcon.Warning);  
+                // An exception from setup or from the update window is shown as it is.
+                MessageBox.Show(ex.Message, "提示信息", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
     }
