@@ -17,13 +17,13 @@ namespace talsaVia
         public static bool AdobeReaderIsInstall()
         {
             Microsoft.Win32.RegistryKey _rk1 = Microsoft.Win32.Registry
-                .LocalMachine.OpenSubKey("Software").OpenSubKey("Adobe");
+                .LocalMachine.OpenSubKey(@"Software\Adobe");
             // If Software\Adobe exists but lacks Acrobat Reader, the Policies branch is never
             // consulted.
             if (_rk1 == null)
             {
                 Microsoft.Win32.RegistryKey _rk2 = Microsoft.Win32.Registry
-                    .LocalMachine.OpenSubKey("Software").OpenSubKey("Policies");
+                    .LocalMachine.OpenSubKey(@"Software\Policies");
                 if (_rk2 == null)
                 {
                     return false;
@@ -31,13 +31,16 @@ namespace talsaVia
                 else
                 {
                     _rk1 = _rk2.OpenSubKey("Adobe");
+                    _rk2.Close();
                 }
             }
             if (_rk1 != null)
             {
                 Microsoft.Win32.RegistryKey _rk3 = _rk1.OpenSubKey("Acrobat Reader");
+                _rk1.Close();
                 if (_rk3 != null)
                 {
+                    _rk3.Close();
                     return true;
                 }
             }
