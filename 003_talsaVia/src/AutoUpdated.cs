@@ -18,6 +18,7 @@ namespace talsaVia
         /// </summary>
         private static bool PStartU = false;
         private static bool PStartUC = false;
+        private static readonly object PStartLock = new object();
         public static  bool isBusyCheckUpdate = true;
         public static  int resultUpdateCheck = 0;
         /// <summary>
@@ -58,14 +59,19 @@ namespace talsaVia
         private void backgroundWorkerUpdate_DoWork(object sender, DoWorkEventArgs e)
         {
             // Second guard inside the worker covers two callers passing the outer check before
-            // either set the flag.
-            if (!PStartU)
+            // either set the flag; the lock lets only one of them take it, and the other is
+            // marked cancelled so that its completion leaves the flag alone.
+            lock (PStartLock)
             {
-                PStartU = true;
-            }
-            else
-            {
-                return;
+                if (!PStartU)
+                {
+                    PStartU = true;
+                }
+                else
+                {
+                    e.Cancel = true;
+                    return;
+                }
             }
             // Loads UpdateUri and LocalVersion from the local update config; the server file is
             // only read after this succeeds.
@@ -139,8 +145,9 @@ namespace talsaVia
         /// <param name="e"></param>
         private void backgroundWorkerUpdate_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Reset here, not in DoWork, so the guard also covers the early returns.
-            PStartU = false;
+            // Reset here, not in DoWork, so the guard also covers the early returns; a worker
+            // that found the guard taken leaves it to the one that holds it.
+            if (!e.Cancelled) PStartU = false;
             if (BaseMethodClass.UpdateTag)
             {
                 // Exits the application so the updater can replace its files.
@@ -169,13 +176,17 @@ namespace talsaVia
         }
         private void backgroundWorkerUpdateCheck_DoWork(object sender, DoWorkEventArgs e)
         {
-            if (!PStartUC)
+            lock (PStartLock)
             {
-                PStartUC = true;
-            }
-            else
-            {
-                return;
+                if (!PStartUC)
+                {
+                    PStartUC = true;
+                }
+                else
+                {
+                    e.Cancel = true;
+                    return;
+                }
             }
             BaseMethodClass.ReadConfigStatus readInfo = BaseMethodClass.getInstance().GetUpdateUrlLocalInfo();
             switch (readInfo)
@@ -217,6 +228,7 @@ namespace talsaVia
         }
         private void backgroundWorkerUpdateCheck_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Cancelled) return;
             PStartUC = false;
             // Pollers wait on this; it starts true and is only ever cleared, never set back.
             isBusyCheckUpdate = false;

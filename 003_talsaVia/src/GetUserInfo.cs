@@ -21,6 +21,7 @@ namespace talsaVia
         private System.ComponentModel.BackgroundWorker backgroundWorkerGetUserInfo;
         private string Cookie = string.Empty;
         private static bool PGetUserStart = false;
+        private static readonly object PGetUserLock = new object();
         /// <summary>
         /// Once this is true, Start does nothing for any instance. Only a failed fetch sets it back
         /// to false.
@@ -58,15 +59,19 @@ namespace talsaVia
 
         private void backgroundWorkerGetUserInfo_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            // Clears the shared flag so a later Start can fetch again.
-            PGetUserStart = false;
+            // Clears the shared flag so a later Start can fetch again, unless this worker found it
+            // taken by another fetch.
+            if (!e.Cancelled) PGetUserStart = false;
         }
 
         private void backgroundWorkerGetUserInfo_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
             // A second DoWork on any instance returns at once while a fetch is in progress.
-            if (!PGetUserStart) { PGetUserStart = true; }
-            else { return; }
+            lock (PGetUserLock)
+            {
+                if (!PGetUserStart) { PGetUserStart = true; }
+                else { e.Cancel = true; return; }
+            }
 
             try
             {

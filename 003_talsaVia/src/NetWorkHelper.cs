@@ -345,7 +345,7 @@ namespace talsaVia
                     Console.WriteLine("Subnet Mask    : {0}", entry.IpAddressList.IpMask.Address);
                     Console.WriteLine("Default Gateway: {0}", entry.GatewayList.IpAddress.Address);
                     strTemp = string.Empty;
-                    for (int i = 0; i <= entry.AddressLength - 1; i++)
+                    for (int i = 0; i < entry.AddressLength; i++)
                     {
                         if (i == (entry.AddressLength - 1))
                         {
@@ -495,10 +495,9 @@ namespace talsaVia
                                 host_network_info.MacAddress = "N/A";    
                             }
 
-                            // Keyed by the adapter Index. Dictionary.Add throws on a key already
-                            // present, and the outer catch then ends the walk for the remaining
-                            // adapters.
-                            HostNetworkCardInfo.Add(entry.Index.ToString(), host_network_info);
+                            // Keyed by the adapter Index; a later call replaces the entry it
+                            // already holds.
+                            HostNetworkCardInfo[entry.Index.ToString()] = host_network_info;
 
                         }
                         // A zero Next marks the last adapter and ends the do-while. The first
@@ -526,14 +525,17 @@ namespace talsaVia
             try
             {
 
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PhysicalMedia");
                 string HardDiskSID = null;
-                foreach (ManagementObject mo in searcher.Get())
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PhysicalMedia"))
+                using (ManagementObjectCollection rows = searcher.Get())
                 {
-                    // Only the first row is used. A null SerialNumber throws, and the catch turns
-                    // that into an empty string.
-                    HardDiskSID = mo["SerialNumber"].ToString().Trim();
-                    break;
+                    foreach (ManagementObject mo in rows)
+                    {
+                        // Only the first row is used. A null SerialNumber throws, and the catch turns
+                        // that into an empty string.
+                        HardDiskSID = mo["SerialNumber"].ToString().Trim();
+                        break;
+                    }
                 }
                 FirstHardDiskSID = HardDiskSID;
                 return HardDiskSID;

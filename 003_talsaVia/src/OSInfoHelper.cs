@@ -15,14 +15,18 @@ namespace talsaVia
         public static string GetOSFriendlyName()
         {
             string result = string.Empty;
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption,Version,CSDVersion,OSArchitecture FROM Win32_OperatingSystem");
-            foreach (ManagementObject os in searcher.Get())
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption,Version,CSDVersion,OSArchitecture FROM Win32_OperatingSystem"))
+            using (ManagementObjectCollection rows = searcher.Get())
             {
-                // Missing WMI fields leave their separators in place, so the result may hold
-                // double spaces. Only the first row is used, and no row gives an empty string.
-                result = (os["Caption"] != null ? os["Caption"].ToString().Trim() : "") + " " + (os["Version"] != null ? "[" + os["Version"].ToString().Trim() + "]" : "") + " "
-                        + (os["CSDVersion"] != null ? os["CSDVersion"].ToString().Trim() : "") + " " + (os["OSArchitecture"] != null ? "[" + os["OSArchitecture"].ToString().Trim() + "]" : "");
-                break;
+                foreach (ManagementObject os in rows)
+                {
+                    // Missing WMI fields leave their separators in place, so the result may hold
+                    // double spaces. Only the first row is used, and no row gives an empty string.
+                    result = (os["Caption"] != null ? os["Caption"].ToString().Trim() : "") + " " + (os["Version"] != null ? "[" + os["Version"].ToString().Trim() + "]" : "") + " "
+                            + (os["CSDVersion"] != null ? os["CSDVersion"].ToString().Trim() : "") + " " + (os["OSArchitecture"] != null ? "[" + os["OSArchitecture"].ToString().Trim() + "]" : "");
+                    os.Dispose();
+                    break;
+                }
             }
             return result;
         }
@@ -40,8 +44,10 @@ namespace talsaVia
         {
             // Each call creates a WebBrowser control, so it must run on an STA thread. The version
             // reported is that of the installed IE engine.
-            WebBrowser wb = new WebBrowser();
-            return wb.Version.ToString();
+            using (WebBrowser wb = new WebBrowser())
+            {
+                return wb.Version.ToString();
+            }
         }
 
         public static string GetClientVersion()

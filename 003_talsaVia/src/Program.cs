@@ -51,10 +51,11 @@ namespace talsaVia
                             {
                                 up.run(Application.StartupPath + "\\IE8-WindowsXP-x86.exe");
                             }
-                            // Exiting here happens before any message loop has run, so startup
-                            // still goes on to the config switch below.
+                            // No message loop runs yet, so these calls alone would not end
+                            // startup; the return does.
                             Application.ExitThread();
                             Application.Exit();
+                            return;
                         }
                     }
                     else

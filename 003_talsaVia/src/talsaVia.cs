@@ -103,6 +103,7 @@ namespace talsaVia
             
             Type left2 = objval.GetType();
             object objUserAgent = left2.InvokeMember("userAgent", BindingFlags.GetProperty, null, objval, new object[0]);
+            webBrowser.Dispose();
             return objUserAgent.ToString();
         }
 
@@ -484,6 +485,7 @@ namespace talsaVia
         /// within one worker.
         /// </summary>
         public static bool pStart = false;
+        private static readonly object pStartLock = new object();
 
         public void Start()
         {
@@ -502,9 +504,11 @@ namespace talsaVia
         {
             // This second check covers a Start call that got past the test in Start before the
             // first worker had set pStart.
-            if (pStart) return;
-
-            pStart = true;
+            lock (pStartLock)
+            {
+                if (pStart) { e.Cancel = true; return; }
+                pStart = true;
+            }
             UserAgentHelper.SysLogout();
 
         }
@@ -515,6 +519,8 @@ namespace talsaVia
         /// </summary>
         private void bwLogoutAction_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A worker that found another logout running leaves pStart and isCompleted to it.
+            if (e.Cancelled) return;
             pStart = false;
             isCompleted = true;
         }
