@@ -151,8 +151,7 @@ namespace Tests
         public void UpdateCheckComparesVersionsByTheirNumbers()
         {
             string server = NewTempDir();
-            UpdateTests.WriteUpdateInfo(UpdateInfoFile, server, "1.10.0");
-            File.WriteAllText(UpdateInfoFile, File.ReadAllText(UpdateInfoFile).Replace("1.0.0", "1.9.0"));
+            UpdateTests.WriteUpdateInfo(UpdateInfoFile, server, "1.9.0", "1.10.0");
             AutoUpdated.resultUpdateCheck = 99;
             new AutoUpdated().hasUpdatedInfo();
             WaitFor(delegate { return AutoUpdated.resultUpdateCheck != 99; });

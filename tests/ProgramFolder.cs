@@ -53,7 +53,7 @@ namespace Tests
         /// </summary>
         public static frmCloudClient OpenMainWindow()
         {
-            UpdateTests.WriteUpdateInfo(UpdateInfoFile, NewTempDir(), "1.0.0");
+            UpdateTests.WriteUpdateInfo(UpdateInfoFile, NewTempDir(), "1.0.0", "1.0.0");
             talsaVia.BaseMethodClass.UpdateVersion = null;
             frmCloudClient form = new frmCloudClient();
             FieldInfo checking = typeof(AutoUpdated).GetField("PStartU", BindingFlags.NonPublic | BindingFlags.Static);

@@ -12,7 +12,7 @@ namespace Tests
         public UpdateTests()
         {
             File.WriteAllText(Path.Combine(server, newFile), "new");
-            WriteUpdateInfo(UpdateInfoFile, server, "1.0.1");
+            WriteUpdateInfo(UpdateInfoFile, server, "1.0.0", "1.0.1");
         }
 
         public override void Dispose()
@@ -21,9 +21,9 @@ namespace Tests
             base.Dispose();
         }
 
-        internal static void WriteUpdateInfo(string localFile, string server, string serverVersion)
+        internal static void WriteUpdateInfo(string localFile, string server, string localVersion, string serverVersion)
         {
-            File.WriteAllText(localFile, "<UpdateInfo><Url>" + server + "</Url><version>1.0.0</version><LastTime>2026-01-01</LastTime></UpdateInfo>");
+            File.WriteAllText(localFile, "<UpdateInfo><Url>" + server + "</Url><version>" + localVersion + "</version><LastTime>2026-01-01</LastTime></UpdateInfo>");
             File.WriteAllText(Path.Combine(server, "UpdateInfo.xml"), "<UpdateInfo><version>" + serverVersion
                 + "</version><LastTime>2026-12-01</LastTime><Description>test</Description></UpdateInfo>");
         }
@@ -33,8 +33,7 @@ namespace Tests
         [InlineData("1.9.0", "1.10.0")]
         public void NewerServerVersionCopiesItsFilesAndRaisesTheLocalVersion(string localVersion, string serverVersion)
         {
-            WriteUpdateInfo(UpdateInfoFile, server, serverVersion);
-            File.WriteAllText(UpdateInfoFile, File.ReadAllText(UpdateInfoFile).Replace("1.0.0", localVersion));
+            WriteUpdateInfo(UpdateInfoFile, server, localVersion, serverVersion);
             using (frmUpdate form = new frmUpdate())
             {
                 Assert.Equal(BaseMethodClass.ReadConfigStatus.OK, form.CheckUpdateInfo());
@@ -49,7 +48,7 @@ namespace Tests
         [Fact]
         public void EqualVersionCopiesNothing()
         {
-            WriteUpdateInfo(UpdateInfoFile, server, "1.0.0");
+            WriteUpdateInfo(UpdateInfoFile, server, "1.0.0", "1.0.0");
             using (frmUpdate form = new frmUpdate())
             {
                 Assert.Equal(BaseMethodClass.ReadConfigStatus.OK, form.CheckUpdateInfo());
