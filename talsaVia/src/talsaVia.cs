@@ -36,34 +36,31 @@ namespace talsaVia
             {
                 UserAgentHelper.defaultUserAgent = UserAgentHelper.GetDefaultUserAgent();
                
-                string[] array = UserAgentHelper.defaultUserAgent.Split(new char[]
-				{
-					';'
-				});
-                for (int i = 0; i < array.Length; i++)
+                string[] segments = UserAgentHelper.defaultUserAgent.Split(';');
+                for (int i = 0; i < segments.Length; i++)
                 {
-                    if (array[i].ToUpper().IndexOf("MSIE") >= 0)
+                    if (segments[i].ToUpper().IndexOf("MSIE") >= 0)
                     {
                         // Only the first segment containing "MSIE" is replaced, and every
                         // non-digit is stripped from the simulated version. For example, "IE10"
                         // becomes "MSIE 10.0". If nothing in the string contains "MSIE", it is
                         // left as it is.
-                        array[i] = "MSIE " + Regex.Replace(publicDataArea.currentSimulationIEVersion, "[^0-9]", "", RegexOptions.IgnoreCase) + ".0";
+                        segments[i] = "MSIE " + Regex.Replace(publicDataArea.currentSimulationIEVersion, "[^0-9]", "", RegexOptions.IgnoreCase) + ".0";
                         break;
                     }
                 }
                 StringBuilder stringBuilder = new StringBuilder();
                 // This rejoins the segments with ';' and adds none after the last one, so the only
                 // change from the original string is the replaced MSIE segment.
-                for (int j = 0; j < array.Length; j++)
+                for (int j = 0; j < segments.Length; j++)
                 {
-                    if (j == array.Length - 1)
+                    if (j == segments.Length - 1)
                     {
-                        stringBuilder.Append(array[j]);
+                        stringBuilder.Append(segments[j]);
                     }
                     else
                     {
-                        stringBuilder.Append(array[j] + ";");
+                        stringBuilder.Append(segments[j] + ";");
                     }
                 }
                 UserAgentHelper.defaultUserAgent = stringBuilder.ToString();
@@ -98,11 +95,9 @@ namespace talsaVia
             
             // The navigator object is reached by late-bound reflection on the COM window, so no
             // typed mshtml reference is needed here.
-            Type left = domWindow.GetType();
-            object objval = left.InvokeMember("navigator", BindingFlags.GetProperty, null, domWindow, new object[0]);
+            object navigator = domWindow.GetType().InvokeMember("navigator", BindingFlags.GetProperty, null, domWindow, new object[0]);
             
-            Type left2 = objval.GetType();
-            object objUserAgent = left2.InvokeMember("userAgent", BindingFlags.GetProperty, null, objval, new object[0]);
+            object objUserAgent = navigator.GetType().InvokeMember("userAgent", BindingFlags.GetProperty, null, navigator, new object[0]);
             webBrowser.Dispose();
             return objUserAgent.ToString();
         }
@@ -121,55 +116,40 @@ namespace talsaVia
                 // explicitly after the domain.
                 if (publicDataArea.urlPort == 80)
                 {
-                    requestUri = new Uri(string.Concat(new object[]
-                    {
-                    publicDataArea.urlSchema,
-                    "://",
-                    publicDataArea.cookieDomain,
-                    url
-                    }));
+                    requestUri = new Uri(publicDataArea.urlSchema + "://" + publicDataArea.cookieDomain + url);
                 }
                 else
                 {
-                    requestUri = new Uri(string.Concat(new object[]
-                    {
-                    publicDataArea.urlSchema,
-                    "://",
-                    publicDataArea.cookieDomain,
-                    ":",
-                    publicDataArea.urlPort,
-                    url
-                    }));
+                    requestUri = new Uri(publicDataArea.urlSchema + "://" + publicDataArea.cookieDomain + ":" + publicDataArea.urlPort + url);
                 }
 
-                HttpWebRequest obj = (HttpWebRequest)WebRequest.CreateDefault(requestUri);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.CreateDefault(requestUri);
                 // When autoCheck is false, no proxy is used at all. When it is true, the system
                 // proxy settings are used.
                 if (!Convert.ToBoolean(publicDataArea.baseConfig.autoCheck))
                 {
-                    obj.Proxy = null;
+                    request.Proxy = null;
                 }
                 else
                 {
-                    obj.Proxy = WebRequest.GetSystemWebProxy();
+                    request.Proxy = WebRequest.GetSystemWebProxy();
                 }
-                obj.Timeout = 5000;
-                obj.Accept = "*/*";
-                HttpWebRequest httpWebRequest = obj;
+                request.Timeout = 5000;
+                request.Accept = "*/*";
                 // The agent sent here is built from the cached defaultUserAgent. That value is
                 // null until AppendUserAgent has run, and in that case the string starts directly
                 // with ";".
-                httpWebRequest.UserAgent = defaultUserAgent + ";DradelinCloudClient;IP=" + publicDataArea.LoginIP + ";IEV=" + publicDataArea.currentOSIEVersion;
-                obj.Method = "POST";
-                obj.ContentType = "application/x-www-form-urlencoded";
+                request.UserAgent = defaultUserAgent + ";DradelinCloudClient;IP=" + publicDataArea.LoginIP + ";IEV=" + publicDataArea.currentOSIEVersion;
+                request.Method = "POST";
+                request.ContentType = "application/x-www-form-urlencoded";
                 byte[] bytes = Encoding.UTF8.GetBytes(stringBuilder.ToString());
-                obj.ContentLength = (long)bytes.Length;
-                obj.KeepAlive = true;
+                request.ContentLength = bytes.Length;
+                request.KeepAlive = true;
                 // 用登陆后的cookieContainer来再次判断，是否确实注销登陆
                 CookieContainer userCookieContainer = UserAgentHelper.gloableUserCookieContainer;
                 // The container is set before the request is sent, so the session cookies go with it.
-                obj.CookieContainer = userCookieContainer;
-                Stream requestStream = obj.GetRequestStream();
+                request.CookieContainer = userCookieContainer;
+                Stream requestStream = request.GetRequestStream();
                 try
                 {
                     requestStream.Write(bytes, 0, bytes.Length);
@@ -178,7 +158,7 @@ namespace talsaVia
                 {
                     if (requestStream != null)
                     {
-                        ((IDisposable)requestStream).Dispose();
+                        requestStream.Dispose();
                     }
                 }
 
@@ -191,11 +171,11 @@ namespace talsaVia
                     System.Threading.Thread.Sleep(100);
                     try
                     {
-                        using (HttpWebResponse response = (HttpWebResponse)obj.GetResponse())
+                        using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                         {
                             if (response.StatusCode == HttpStatusCode.OK)
                             {
-                                using (Stream responseStream = (Stream)response.GetResponseStream())
+                                using (Stream responseStream = response.GetResponseStream())
                                 {
                                     using (StreamReader streamReader = new StreamReader(responseStream, Encoding.UTF8))
                                     {
@@ -245,22 +225,14 @@ namespace talsaVia
                     UserAgentHelper.logoutJSESSION = UserAgentHelper.GetUserCookieJsessionID();
 
                     bool FlagExistsJsessionID = false;
-                    string[] array = UserAgentHelper.LoginCookie.Split(new char[]
-					{
-						';'
-					});
-                    string[] array3 = array;
-                    for (int i = 0; i < array3.Length; i++)
+                    string[] cookies = UserAgentHelper.LoginCookie.Split(';');
+                    for (int i = 0; i < cookies.Length; i++)
                     {
-                        string text = array3[i];
-                        string[] array4 = text.Split(new char[]
-						{
-							'='
-						});
+                        string[] nameValue = cookies[i].Split('=');
 
                         if (!FlagExistsJsessionID)
                         {
-                            if (array4[0].Trim().ToUpper().Equals("JSESSIONID"))
+                            if (nameValue[0].Trim().ToUpper().Equals("JSESSIONID"))
                             {
                                 FlagExistsJsessionID = true;
                             }
@@ -268,9 +240,9 @@ namespace talsaVia
 
                         // Only plain name=value pairs are kept. A value that itself contains '=',
                         // such as "a=b=c", splits into more than two parts and is dropped.
-                        if (array4.Length == 2)
+                        if (nameValue.Length == 2)
                         {
-                            Cookie cookie = new Cookie(array4[0].Trim().ToString(), array4[1].Trim().ToString());
+                            Cookie cookie = new Cookie(nameValue[0].Trim(), nameValue[1].Trim());
                             cookie.Domain = publicDataArea.cookieDomain;
                             cookieContainer.Add(cookie);
                         }
@@ -319,30 +291,22 @@ namespace talsaVia
                     UserAgentHelper.logoutJSESSION = UserAgentHelper.GetUserCookieJsessionID();
 
                     bool FlagExistsJsessionID = false;
-                    string[] array = UserAgentHelper.LoginCookie.Split(new char[]
-					{
-						';'
-					});
-                    string[] array3 = array;
-                    for (int i = 0; i < array3.Length; i++)
+                    string[] cookies = UserAgentHelper.LoginCookie.Split(';');
+                    for (int i = 0; i < cookies.Length; i++)
                     {
-                        string text = array3[i];
-                        string[] array4 = text.Split(new char[]
-						{
-							'='
-						});
+                        string[] nameValue = cookies[i].Split('=');
 
                         if (!FlagExistsJsessionID)
                         {
-                            if (array4[0].Trim().ToUpper().Equals("JSESSIONID"))
+                            if (nameValue[0].Trim().ToUpper().Equals("JSESSIONID"))
                             {
                                 FlagExistsJsessionID = true;
                             }
                         }
 
-                        if (array4.Length == 2)
+                        if (nameValue.Length == 2)
                         {
-                            Cookie cookie = new Cookie(array4[0].Trim().ToString(), array4[1].Trim().ToString());
+                            Cookie cookie = new Cookie(nameValue[0].Trim(), nameValue[1].Trim());
                             cookie.Domain = publicDataArea.cookieDomain;
                             cookieContainer.Add(cookie);
                         }
@@ -375,24 +339,16 @@ namespace talsaVia
             {
                 if (!string.IsNullOrWhiteSpace(UserAgentHelper.LoginCookie))
                 {
-                    string[] array = UserAgentHelper.LoginCookie.Split(new char[]
-					{
-						';'
-					});
-                    string[] array3 = array;
-                    for (int i = 0; i < array3.Length; i++)
+                    string[] cookies = UserAgentHelper.LoginCookie.Split(';');
+                    for (int i = 0; i < cookies.Length; i++)
                     {
-                        string text = array3[i];
-                        string[] array4 = text.Split(new char[]
-						{
-							'='
-						});
+                        string[] nameValue = cookies[i].Split('=');
                         // The name is matched without regard to case, but the value is not
                         // trimmed. If no entry matches, or an entry throws while being read, the
                         // result is "".
-                        if (array4[0].Trim().ToUpper().Equals("DESKTOP_JSESSIONID"))
+                        if (nameValue[0].Trim().ToUpper().Equals("DESKTOP_JSESSIONID"))
                         {
-                            result = array4[1];
+                            result = nameValue[1];
                             break;
                         }
                     }
