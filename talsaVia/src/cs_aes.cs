@@ -22,8 +22,7 @@ namespace talsaVia
             CryptoStream cs = new CryptoStream(ms, alg.CreateEncryptor(), CryptoStreamMode.Write);
             cs.Write(clearData, 0, clearData.Length);
             cs.Close();
-            Byte[] encryptedData = ms.ToArray();
-            return encryptedData;
+            return ms.ToArray();
         }
 
         public string Encrypt(string Data, string Password, int Bits)
@@ -58,8 +57,7 @@ namespace talsaVia
             CryptoStream cs = new CryptoStream(ms, alg.CreateDecryptor(), CryptoStreamMode.Write);
             cs.Write(cipherData, 0, cipherData.Length);
             cs.Close();
-            Byte[] decryptedData = ms.ToArray();
-            return decryptedData;
+            return ms.ToArray();
         }
 
 
@@ -73,22 +71,22 @@ namespace talsaVia
         /// <returns>解密后的字符串数据</returns>
         public string Decrypt(string Data, string Password, int Bits)
         {
-            Byte[] clearBytes = System.Convert.FromBase64String(Data);
+            Byte[] cipherBytes = System.Convert.FromBase64String(Data);
             PasswordDeriveBytes pdb = new PasswordDeriveBytes(Password, new Byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, });
             if (Bits == 128)
             {
-                Byte[] encryptedData = Decrypt(clearBytes, pdb.GetBytes(16), pdb.GetBytes(16));
-                return System.Text.Encoding.Unicode.GetString(encryptedData);
+                Byte[] decryptedData = Decrypt(cipherBytes, pdb.GetBytes(16), pdb.GetBytes(16));
+                return System.Text.Encoding.Unicode.GetString(decryptedData);
             }
             else if (Bits == 192)
             {
-                Byte[] encryptedData = Decrypt(clearBytes, pdb.GetBytes(24), pdb.GetBytes(16));
-                return System.Text.Encoding.Unicode.GetString(encryptedData);
+                Byte[] decryptedData = Decrypt(cipherBytes, pdb.GetBytes(24), pdb.GetBytes(16));
+                return System.Text.Encoding.Unicode.GetString(decryptedData);
             }
             else if (Bits == 256)
             {
-                Byte[] encryptedData = Decrypt(clearBytes, pdb.GetBytes(32), pdb.GetBytes(16));
-                return System.Text.Encoding.Unicode.GetString(encryptedData);
+                Byte[] decryptedData = Decrypt(cipherBytes, pdb.GetBytes(32), pdb.GetBytes(16));
+                return System.Text.Encoding.Unicode.GetString(decryptedData);
             }
             return Bits.ToString();
         }
