@@ -16,31 +16,31 @@ namespace talsaVia
         /// <returns></returns>
         public static bool AdobeReaderIsInstall()
         {
-            Microsoft.Win32.RegistryKey _rk1 = Microsoft.Win32.Registry
+            Microsoft.Win32.RegistryKey adobeKey = Microsoft.Win32.Registry
                 .LocalMachine.OpenSubKey(@"Software\Adobe");
             // If Software\Adobe exists but lacks Acrobat Reader, the Policies branch is never
             // consulted.
-            if (_rk1 == null)
+            if (adobeKey == null)
             {
-                Microsoft.Win32.RegistryKey _rk2 = Microsoft.Win32.Registry
+                Microsoft.Win32.RegistryKey policiesKey = Microsoft.Win32.Registry
                     .LocalMachine.OpenSubKey(@"Software\Policies");
-                if (_rk2 == null)
+                if (policiesKey == null)
                 {
                     return false;
                 }
                 else
                 {
-                    _rk1 = _rk2.OpenSubKey("Adobe");
-                    _rk2.Close();
+                    adobeKey = policiesKey.OpenSubKey("Adobe");
+                    policiesKey.Close();
                 }
             }
-            if (_rk1 != null)
+            if (adobeKey != null)
             {
-                Microsoft.Win32.RegistryKey _rk3 = _rk1.OpenSubKey("Acrobat Reader");
-                _rk1.Close();
-                if (_rk3 != null)
+                Microsoft.Win32.RegistryKey readerKey = adobeKey.OpenSubKey("Acrobat Reader");
+                adobeKey.Close();
+                if (readerKey != null)
                 {
-                    _rk3.Close();
+                    readerKey.Close();
                     return true;
                 }
             }
@@ -150,27 +150,27 @@ namespace talsaVia
         /// Follows focus through nested frames and returns the focused link's href; empty when no
         /// frame has a focused link.
         /// </summary>
-        public static string GetUrlInsideIframe(HtmlWindow HWC)
+        public static string GetUrlInsideIframe(HtmlWindow window)
         {
             string frames_url = string.Empty;
             try
             {
-                if (HWC.Frames.Count > 0)
+                if (window.Frames.Count > 0)
                 {
-                    foreach (HtmlWindow wir in HWC.Frames)
+                    foreach (HtmlWindow frame in window.Frames)
                     {
-                        if (wir.Document.Focused)
+                        if (frame.Document.Focused)
                         {
-                            if (wir.Document.ActiveElement.TagName.ToUpper().Equals("A"))
+                            if (frame.Document.ActiveElement.TagName.ToUpper().Equals("A"))
                             {
-                                frames_url = wir.Document.ActiveElement.GetAttribute("href");
+                                frames_url = frame.Document.ActiveElement.GetAttribute("href");
                                 return frames_url;
                             }
-                            else if (wir.Document.ActiveElement.TagName.ToUpper().Equals("IFRAME") || wir.Document.ActiveElement.TagName.ToUpper().Equals("FRAME"))
+                            else if (frame.Document.ActiveElement.TagName.ToUpper().Equals("IFRAME") || frame.Document.ActiveElement.TagName.ToUpper().Equals("FRAME"))
                             {
                                 // Recursion goes one level deeper per focused IFRAME or FRAME
                                 // element.
-                                return GetUrlInsideIframe(wir.Document.ActiveElement.Document.Window);
+                                return GetUrlInsideIframe(frame.Document.ActiveElement.Document.Window);
                             }
                         }
                     }
@@ -196,11 +196,11 @@ namespace talsaVia
             }
             else
             {
-                foreach (HtmlWindow wir in hwc)
+                foreach (HtmlWindow frame in hwc)
                 {
-                    if (wir.Frames.Count > 0)
+                    if (frame.Frames.Count > 0)
                     {
-                        GetFrame(wir.Frames);
+                        GetFrame(frame.Frames);
                     }
                 }
             }
@@ -214,18 +214,17 @@ namespace talsaVia
             }
             else
             {
-                foreach (HtmlWindow wir in hwc)
+                foreach (HtmlWindow frame in hwc)
                 {
-                    HtmlElement hts;
-                    hts = wir.Document.GetElementById("mDisplayCiteList_ctl00_mResultCountLabel");
-                    if (hts != null)
+                    HtmlElement countLabel = frame.Document.GetElementById("mDisplayCiteList_ctl00_mResultCountLabel");
+                    if (countLabel != null)
                     {
-                        hts.InnerText.Replace("Documents", "").Replace("Document", "").Trim();
+                        countLabel.InnerText.Replace("Documents", "").Replace("Document", "").Trim();
                         break;
                     }
-                    if (wir.Frames.Count > 0)
+                    if (frame.Frames.Count > 0)
                     {
-                        FillFrame(wir.Frames);
+                        FillFrame(frame.Frames);
                     }
                 }
             }
