@@ -93,10 +93,10 @@ namespace talsaVia
             try
             {
                 xmlD.Load(BaseMethodClass.CheckUriPath(BaseMethodClass.UpdateUri) + "UpdateInfo.xml");
-                XmlNamespaceManager vXmlNamess = new XmlNamespaceManager(xmlD.NameTable);
-                BaseMethodClass.UpdateVersion = xmlD.SelectSingleNode("UpdateInfo/version", vXmlNamess).InnerText;
-                BaseMethodClass.UpdateDate = Convert.ToDateTime(xmlD.SelectSingleNode("UpdateInfo/LastTime", vXmlNamess).InnerText);
-                BaseMethodClass.UpdateDescription = xmlD.SelectSingleNode("UpdateInfo/Description", vXmlNamess).InnerText;
+                XmlNamespaceManager nsmgr = new XmlNamespaceManager(xmlD.NameTable);
+                BaseMethodClass.UpdateVersion = xmlD.SelectSingleNode("UpdateInfo/version", nsmgr).InnerText;
+                BaseMethodClass.UpdateDate = Convert.ToDateTime(xmlD.SelectSingleNode("UpdateInfo/LastTime", nsmgr).InnerText);
+                BaseMethodClass.UpdateDescription = xmlD.SelectSingleNode("UpdateInfo/Description", nsmgr).InnerText;
                 // Versions are compared by their numbers, so "1.10" sorts above "1.9".
                 if (new Version(BaseMethodClass.UpdateVersion).CompareTo(new Version(BaseMethodClass.LocalVersion)) > 0)
                 {
@@ -208,10 +208,10 @@ namespace talsaVia
             try
             {
                 xmlD.Load(BaseMethodClass.CheckUriPath(BaseMethodClass.UpdateUri) + "UpdateInfo.xml");
-                XmlNamespaceManager vXmlNamess = new XmlNamespaceManager(xmlD.NameTable);
-                BaseMethodClass.UpdateVersion = xmlD.SelectSingleNode("UpdateInfo/version", vXmlNamess).InnerText;
-                BaseMethodClass.UpdateDate = Convert.ToDateTime(xmlD.SelectSingleNode("UpdateInfo/LastTime", vXmlNamess).InnerText);
-                BaseMethodClass.UpdateDescription = xmlD.SelectSingleNode("UpdateInfo/Description", vXmlNamess).InnerText;
+                XmlNamespaceManager nsmgr = new XmlNamespaceManager(xmlD.NameTable);
+                BaseMethodClass.UpdateVersion = xmlD.SelectSingleNode("UpdateInfo/version", nsmgr).InnerText;
+                BaseMethodClass.UpdateDate = Convert.ToDateTime(xmlD.SelectSingleNode("UpdateInfo/LastTime", nsmgr).InnerText);
+                BaseMethodClass.UpdateDescription = xmlD.SelectSingleNode("UpdateInfo/Description", nsmgr).InnerText;
                 if (new Version(BaseMethodClass.UpdateVersion).CompareTo(new Version(BaseMethodClass.LocalVersion)) > 0)
                 {
                     resultUpdateCheck = 0;

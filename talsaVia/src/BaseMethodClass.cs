@@ -55,10 +55,10 @@ namespace talsaVia
                 try
                 {
                     xmlD.Load(Application.StartupPath + "\\update\\UpdateInfo.xml");
-                    XmlNamespaceManager vXmlNamess = new XmlNamespaceManager(xmlD.NameTable);
-                    UpdateUri = xmlD.SelectSingleNode("UpdateInfo/Url", vXmlNamess).InnerText;
-                    LocalVersion = xmlD.SelectSingleNode("UpdateInfo/version", vXmlNamess).InnerText;
-                    LocalDate = Convert.ToDateTime(xmlD.SelectSingleNode("UpdateInfo/LastTime", vXmlNamess).InnerText);
+                    XmlNamespaceManager nsmgr = new XmlNamespaceManager(xmlD.NameTable);
+                    UpdateUri = xmlD.SelectSingleNode("UpdateInfo/Url", nsmgr).InnerText;
+                    LocalVersion = xmlD.SelectSingleNode("UpdateInfo/version", nsmgr).InnerText;
+                    LocalDate = Convert.ToDateTime(xmlD.SelectSingleNode("UpdateInfo/LastTime", nsmgr).InnerText);
                     return ReadConfigStatus.OK;
                 }
                 catch

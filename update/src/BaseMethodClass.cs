@@ -49,7 +49,7 @@ namespace update
         {
             XmlDocument LocalDoc;
             XmlNamespaceManager LocalNsmgr;
-            ReadConfigStatus i;
+            ReadConfigStatus status;
             if (File.Exists(Application.StartupPath + "\\update\\UpdateInfo.xml"))
             {
 
@@ -66,11 +66,11 @@ namespace update
                     // The text is parsed with the current culture's date format, so a file written
                     // under another culture can fail here and report ERROR.
                     LocalDate = Convert.ToDateTime(LocalDoc.SelectSingleNode("UpdateInfo/LastTime", LocalNsmgr).InnerText);
-                    i = ReadConfigStatus.OK;
+                    status = ReadConfigStatus.OK;
                 }
                 catch
                 {
-                    i = ReadConfigStatus.ERROR;
+                    status = ReadConfigStatus.ERROR;
                 }
             }
             else
@@ -79,7 +79,7 @@ namespace update
                 // differently.
                 return (ReadConfigStatus.NOFILE);
             }
-            return i;
+            return status;
 
         }
 
