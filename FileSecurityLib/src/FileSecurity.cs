@@ -49,23 +49,17 @@ namespace FileSecurityLib
                     fStream.Write(rijndael.IV, 0, ivLenInt);
                     using (CryptoStream cStream = new CryptoStream(fStream, Encryptor, CryptoStreamMode.Write))
                     {
-                        int totalBytes = 0;
                         int bytesRead = 0;
                         int blockSizeBytes = rijndael.BlockSize / 8;
                         byte[] data = new byte[blockSizeBytes];
-
-                        int bytesWritten = 0;
-
                         using (FileStream origStream = new FileStream(file, FileMode.Open))
                         {
                             do
                             {
                                 Application.DoEvents();
                                 bytesRead = origStream.Read(data, 0, blockSizeBytes);
-                                totalBytes += bytesRead;
                                 Application.DoEvents();
                                 cStream.Write(data, 0, bytesRead);
-                                bytesWritten += blockSizeBytes;
 
                             } while (bytesRead != 0);
                             cStream.FlushFinalBlock();
@@ -120,7 +114,6 @@ namespace FileSecurityLib
                     ICryptoTransform Decryptor = rijndael.CreateDecryptor(key, iv);
                     using (FileStream fDstream = new FileStream(outFile, FileMode.Create))
                     {
-                        int totalBytes = 0;
                         int bytesRead = 0;
                         int blockSizeBytes = rijndael.BlockSize / 8;
                         byte[] data = new byte[blockSizeBytes];
@@ -132,7 +125,6 @@ namespace FileSecurityLib
                             {
                                 Application.DoEvents();
                                 bytesRead = fStream.Read(data, 0, blockSizeBytes);
-                                totalBytes += bytesRead;
                                 Application.DoEvents();
                                 cDstream.Write(data, 0, bytesRead);
                             } while (bytesRead != 0);

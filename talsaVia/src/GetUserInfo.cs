@@ -113,8 +113,7 @@ namespace talsaVia
                             int readIndex = sr.Read(buff, 0, 256);
                             while (readIndex > 0)
                             {
-                                string temp = new string(buff, 0, readIndex);
-                                builder.Append(temp);
+                                builder.Append(buff, 0, readIndex);
                                 readIndex = sr.Read(buff, 0, 256);
                             }
                             sr.Close();

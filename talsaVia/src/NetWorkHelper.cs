@@ -128,11 +128,9 @@ namespace talsaVia
         {
             try
             {
-                string hardDiskSID = "";
                 // Queries only drive C:. The volume serial changes when the drive is reformatted.
                 ManagementObject disk = new ManagementObject("win32_logicaldisk.deviceid=\"c:\"");
-                hardDiskSID = disk.Properties["VolumeSerialNumber"].Value.ToString();
-                disk = null;
+                string hardDiskSID = disk.Properties["VolumeSerialNumber"].Value.ToString();
                 return hardDiskSID.Trim();
             }
             catch
@@ -156,16 +154,15 @@ namespace talsaVia
             {
                 // inet_addr gives the address in network byte order, as SendARP expects it.
                 Int32 ldest = inet_addr(IP);
-                Int64 macinfo = new Int64();
+                Int64 macinfo = 0;
                 Int32 len = 6;
                 try
                 {
-                    macinfo = 0;
                     // The return code is not checked. When ARP fails, macinfo stays 0, which turns
                     // into "0" below and yields an empty string.
                     SendARP(ldest, 0, ref macinfo, ref len);
                 }
-                catch (Exception err2)
+                catch
                 {
                     return string.Empty;
                 }
@@ -333,11 +330,9 @@ namespace talsaVia
                     {
                         Console.WriteLine("DHCP Server : {0}", entry.DhcpServer.IpAddress.Address);
                         // lease times are seconds since 1970-01-01
-                        DateTime startTime = new DateTime(1970, 1, 1);
-                        DateTime result = startTime.AddSeconds(entry.LeaseObtained);
-                        DateTime dt = result.ToLocalTime();
+                        DateTime dt = new DateTime(1970, 1, 1).AddSeconds(entry.LeaseObtained).ToLocalTime();
                         Console.WriteLine("Lease Obtained: {0}", dt.ToString());
-                        dt = new System.DateTime(1970, 1, 1).AddSeconds((double)entry.LeaseExpires).ToLocalTime();
+                        dt = new System.DateTime(1970, 1, 1).AddSeconds(entry.LeaseExpires).ToLocalTime();
                         Console.WriteLine("Lease Expires : {0}\n", dt.ToString());
                     }
 
@@ -451,7 +446,7 @@ namespace talsaVia
                             host_network_info.AdapterType = strTemp;
                             host_network_info.AdapterName = string.IsNullOrWhiteSpace(entry.AdapterName) ? "N/A" : entry.AdapterName;                                                                                  
                             host_network_info.AdapterDesc = string.IsNullOrWhiteSpace(entry.AdapterDescription) ? "N/A" : entry.AdapterDescription;
-                            host_network_info.DhcpEnabled = entry.DhcpEnabled == 1 ? true : false;
+                            host_network_info.DhcpEnabled = entry.DhcpEnabled == 1;
                             if (entry.DhcpEnabled == 1)
                             {
                                 host_network_info.DhcpServer_IpAddress = string.IsNullOrWhiteSpace(entry.DhcpServer.IpAddress.Address) ? "N/A" : entry.DhcpServer.IpAddress.Address;                                

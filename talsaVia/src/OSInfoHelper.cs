@@ -33,10 +33,7 @@ namespace talsaVia
 
         public static string GetScreenDescription()
         {
-            Rectangle rectScreen = Screen.PrimaryScreen.Bounds;
-            int nScreenWidth = rectScreen.Width;
-                       
-            return nScreenWidth.ToString() + "×" + Screen.PrimaryScreen.Bounds.Height.ToString();
+            return Screen.PrimaryScreen.Bounds.Width.ToString() + "×" + Screen.PrimaryScreen.Bounds.Height.ToString();
         }
 
 
@@ -53,8 +50,7 @@ namespace talsaVia
         public static string GetClientVersion()
         {
             // GetEntryAssembly is null when called from unmanaged hosts, so this throws there.
-            string NowVer = Assembly.GetEntryAssembly().GetName().Version.ToString();//获取当前运行版本
-            return NowVer;
+            return Assembly.GetEntryAssembly().GetName().Version.ToString();//获取当前运行版本
         }
 
     }

@@ -28,9 +28,7 @@ namespace talsaVia
                 // swallow their own errors.
                 NetWorkHelper.GetHardDiskID();
                 NetWorkHelper.GetAdapters();
-                System.Windows.Forms.WebBrowser wb;
-
-                wb = new System.Windows.Forms.WebBrowser();
+                System.Windows.Forms.WebBrowser wb = new System.Windows.Forms.WebBrowser();
                 publicDataArea.CurrentSystemIEMajor = wb.Version.Major;
                 publicDataArea.currentOSIEVersion = publicDataArea.CurrentSystemIEMajor.ToString();
 
@@ -83,13 +81,13 @@ namespace talsaVia
                         {
                             // Each address is registered under both flag values. The returned
                             // results are discarded.
-                            URLSecurityZoneAPI.SetZoneMapIp(lanIp, false).ToString();
-                            URLSecurityZoneAPI.SetZoneMapIp(lanIp, true).ToString();
+                            URLSecurityZoneAPI.SetZoneMapIp(lanIp, false);
+                            URLSecurityZoneAPI.SetZoneMapIp(lanIp, true);
                         }
                         if (!string.IsNullOrWhiteSpace(wanIp))
                         {
-                            URLSecurityZoneAPI.SetZoneMapIp(wanIp, false).ToString();
-                            URLSecurityZoneAPI.SetZoneMapIp(wanIp, true).ToString();
+                            URLSecurityZoneAPI.SetZoneMapIp(wanIp, false);
+                            URLSecurityZoneAPI.SetZoneMapIp(wanIp, true);
                         }
                         
                         Application.Run(new frmCloudClient());                        
